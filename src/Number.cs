@@ -467,8 +467,8 @@ public class Number : MonoBehaviour
             GameManager._instance.ToolsCount[1]--;
             PlayerPrefs.SetInt("ToolsCount1", GameManager._instance.ToolsCount[1]);
             GameManager._instance.UsedToolsCount[1]++;
-            // Saved under the ToolsCount3 key as ToolsCount[1], not UsedToolsCount[1].
-            PlayerPrefs.SetInt("ToolsCount3", GameManager._instance.ToolsCount[1]);
+            // Saved under its own key, as every tool saves its use count.
+            PlayerPrefs.SetInt("UsedToolsCount1", GameManager._instance.UsedToolsCount[1]);
             GameManager._instance.ToolsCountText[1].text = GameManager._instance.ToolsCount[1] + string.Empty;
         }
         GameManager._instance.AllNUmber[y * 5 + x] = null;

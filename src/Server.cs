@@ -87,6 +87,7 @@ public class Server : MonoBehaviour
 
     public void ShowMess(string s, float time = 0, bool des = false)
     {
+        info.text = s;
     }
 
     public void SetupClient()
@@ -114,6 +115,7 @@ public class Server : MonoBehaviour
     {
         IsConnect = true;
         Resend = true;
+        ShowMess(string.Empty);
     }
     private void OnClientDisconnected(NetworkMessage netMsg)
     {
