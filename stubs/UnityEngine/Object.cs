@@ -168,7 +168,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             string[] parts = name.Split('/');
-            foreach (GameObject root in Engine.objects.ToArray())
+            foreach (GameObject root in Engine.objects)
             {
                 if (root.destroyed || root.prefab || !root.active || root.transform.parent is not null || root.name != parts[0])
                     continue;
