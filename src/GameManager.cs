@@ -366,7 +366,12 @@ public class GameManager : MonoBehaviour
             // + digit. Values of 10 and above use two renderers. For example, 23 shows sprites 2
             // and 3.
             if (_AN.ID < 10)
+            {
+                _AN._spriterender[1].gameObject.SetActive(true);
+                _AN._spriterender[2].gameObject.SetActive(false);
+                _AN._spriterender[3].gameObject.SetActive(false);
                 _AN._spriterender[1].sprite = _AN.sprites[SpriteSwitch*10 + _AN.ID];
+            }
             else
             {
                 int ID1 = _AN.ID / 10;

@@ -327,7 +327,7 @@ public class Number : MonoBehaviour
                 {
                     if(!isme && _spriterender[0].sortingOrder == 0)
                     {
-                        for (int i = 0; i < 3; i++)
+                        for (int i = 0; i < 4; i++)
                         {
                             _spriterender[i].sortingOrder += 5;
                         }

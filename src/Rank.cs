@@ -97,13 +97,14 @@ public class Rank : MonoBehaviour {
                     for (int j = 1; j < 8; j++)
                     {
                         // Row i reads entries (i-1)*7 to (i-1)*7+6 in order: name, score, upup,
-                        // then the four sub-texts; rank 3 reads indices 14 to 20.
-                        TempText[j].text = RankDate[(i - 1) * 7 + (j - 1)];
+                        // then the four sub-texts; rank 3 reads indices 14 to 20. Rows past the
+                        // last complete player are emptied.
+                        TempText[j].text = i <= TempS ? RankDate[(i - 1) * 7 + (j - 1)] : "";
                     }
 
                     // The current player is matched by name, so another player with the same name
                     // is highlighted too.
-                    if (TempText[1].text.Equals(GameManager._instance.MyUpName))
+                    if (i <= TempS && TempText[1].text.Equals(GameManager._instance.MyUpName))
                     {
                         Temp.GetComponent<Image>().color = new Color(0, 1, 1);
                     }

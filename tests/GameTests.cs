@@ -190,11 +190,15 @@ public class GameTests
     {
         int[] board = (int[])Group.Clone();
         board[3] = 6;
-        board[4] = 2;
+        board[4] = 10;
         board[9] = 6;
         Host host = Start(board);
         host.Type("ContinueGame", "wait 1", "Tools_Wipe", "Down 24", "wait 1");
         Assert.Equal(6, Game.Date[4, 4]);
+        // From two digits to one: the single-digit renderer shows again.
+        SpriteRenderer[] digits = Game.AllNUmber[24]._spriterender;
+        Assert.True(digits[1].gameObject.activeSelf);
+        Assert.False(digits[2].gameObject.activeSelf || digits[3].gameObject.activeSelf);
         host.Type("Tools_Wipe", "Down 0", "wait 1");
         Assert.Equal(7, Game.Date[0, 0]);
         Assert.Equal(1, Game.ToolsCount[2]);
