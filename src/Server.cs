@@ -36,7 +36,6 @@ public class Server : MonoBehaviour
 
     public bool Show;
 
-    float sT;
     public Text info;
 
     private NetworkClient myClient;
