@@ -96,7 +96,6 @@ public class Number : MonoBehaviour
         }
         // MaxNumber only rises, and it is updated before any other tile reads it.
         if (ID > gameManager.MaxNumber) gameManager.MaxNumber = ID;
-            int o1 = gameManager.SpriteSwitch;
         // Values 1 to 9 use one digit sprite. Larger values show tens and units on two renderers.
         // Each sprite set is 10 entries wide, picked by SpriteSwitch.
         if (ID < 10)
@@ -106,11 +105,11 @@ public class Number : MonoBehaviour
             _spriterender[3].gameObject.SetActive(false);
             try
             {
-                _spriterender[1].sprite = sprites[o1 * 10 + ID];
+                _spriterender[1].sprite = sprites[gameManager.SpriteSwitch * 10 + ID];
             }
             catch
             {
-                print(o1 + " " + ID);
+                print(gameManager.SpriteSwitch + " " + ID);
                 print("ERROR");
             }
         }
@@ -121,8 +120,8 @@ public class Number : MonoBehaviour
             _spriterender[1].gameObject.SetActive(false);
             _spriterender[2].gameObject.SetActive(true);
             _spriterender[3].gameObject.SetActive(true);
-            _spriterender[2].sprite = sprites[o1 * 10 + a];
-            _spriterender[3].sprite = sprites[o1 * 10 + b];
+            _spriterender[2].sprite = sprites[gameManager.SpriteSwitch * 10 + a];
+            _spriterender[3].sprite = sprites[gameManager.SpriteSwitch * 10 + b];
         }
         BgColor();
         // The board array must match this tile before the next FindSame or GetSame reads it.
@@ -229,7 +228,7 @@ public class Number : MonoBehaviour
                     if (x - 1 >= 0)
                         if (gameManager.Date[y, x - 1] == ID)
                         {
-                            GameObject contact = Instantiate(ContactPerfab[0], transform.position - new Vector3(0.5f, 0, 0), Quaternion.identity) as GameObject;
+                            GameObject contact = Instantiate(ContactPerfab[0], transform.position - new Vector3(0.5f, 0, 0), Quaternion.identity);
                             contact.transform.parent = transform;
                             contact.GetComponent<Contact>().id = 1;
                             contact.GetComponent<SpriteRenderer>().color = _spriterender[0].color;
@@ -242,7 +241,7 @@ public class Number : MonoBehaviour
                     if (y - 1 >= 0)
                         if (gameManager.Date[y - 1, x] == ID)
                         {
-                            GameObject contact = Instantiate(ContactPerfab[1], transform.position - new Vector3(0, 0.5f, 0), Quaternion.identity) as GameObject;
+                            GameObject contact = Instantiate(ContactPerfab[1], transform.position - new Vector3(0, 0.5f, 0), Quaternion.identity);
                             contact.transform.parent = transform;
                             contact.GetComponent<Contact>().id = 2;
                             contact.GetComponent<SpriteRenderer>().color = _spriterender[0].color;
@@ -407,7 +406,7 @@ public class Number : MonoBehaviour
                 PlayerPrefs.SetInt(i + string.Empty, GameManager._instance.Date[i / 5, i % 5]);
             }
             gameManager.SubNumber = Same.Count;
-            GameObject score = Instantiate(ScoreUI, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject score = Instantiate(ScoreUI, Vector3.zero, Quaternion.identity);
             score.transform.SetParent(GameObject.Find("Canvas").transform);
             score.GetComponent<RectTransform>().anchoredPosition = new Vector2(-256 + x * 128, -256 + y * 128);
             // Score is count times value squared times 3. For example, 4 tiles of value 5 give
