@@ -301,8 +301,8 @@ public class GameManager : MonoBehaviour
         #region 保存回档
         if (IsDelete || IsWipe)
         {
-            // Keeps at most five undo snapshots by dropping the oldest.
-            if (DateList.Count == 5)
+            // Keeps at most MaxSave undo snapshots by dropping the oldest.
+            if (DateList.Count == MaxSave)
             {
                 DateList.RemoveAt(0);
             }
@@ -672,7 +672,7 @@ public class GameManager : MonoBehaviour
                     }
                 }
                 // The restored snapshot is consumed, so repeated undos walk back through up to
-                // five states.
+                // MaxSave states.
                 DateList.RemoveAt(DateList.Count - 1);
             }
         }
@@ -772,7 +772,7 @@ public class GameManager : MonoBehaviour
                 ToolsCount[3]--;
                 PlayerPrefs.SetInt("ToolsCount3", ToolsCount[3]);
                 ToolsCountText[3].text = ToolsCount[3] + "";
-                if (DateList.Count == 5)
+                if (DateList.Count == MaxSave)
                 {
                     DateList.RemoveAt(0);
                 }

@@ -391,9 +391,9 @@ public class Number : MonoBehaviour
         GetSame(this);
         if (Same.Count > 0)
         {
-            // Keep at most the last 5 boards for undo, and save the current board so the game can
-            // be continued.
-            if (gameManager.DateList.Count == 5)
+            // Keep at most the last MaxSave boards for undo, and save the current board so the game
+            // can be continued.
+            if (gameManager.DateList.Count == gameManager.MaxSave)
                 gameManager.DateList.RemoveAt(0);
             int[,] tems = new int[5, 5];
             for (int i = 0; i < 5; i++)
