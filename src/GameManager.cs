@@ -338,23 +338,23 @@ public class GameManager : MonoBehaviour
             ToolsCountText[2].text = ToolsCount[2] + "";
             // Turns the flat id into row and column. For example, id 7 is row 1, column 2.
             int i = id / 5, j = id % 5;
-            List<int> _Max = new List<int>();
-            if (i + 1 < 5) { _Max.Add(Date[i + 1, j]); }
-            if (i - 1 >= 0) { _Max.Add(Date[i - 1, j]); }
-            if (j + 1 < 5) { _Max.Add(Date[i, j + 1]); }
-            if (j - 1 >= 0) { _Max.Add(Date[i, j - 1]); }
+            List<int> _Neighbours = new List<int>();
+            if (i + 1 < 5) { _Neighbours.Add(Date[i + 1, j]); }
+            if (i - 1 >= 0) { _Neighbours.Add(Date[i - 1, j]); }
+            if (j + 1 < 5) { _Neighbours.Add(Date[i, j + 1]); }
+            if (j - 1 >= 0) { _Neighbours.Add(Date[i, j - 1]); }
             // Takes the value of a random orthogonal neighbour. Edge and corner cells have only 2
             // or 3 candidates.
-            int _max = _Max[Random.Range(0, _Max.Count)];
+            int _neighbour = _Neighbours[Random.Range(0, _Neighbours.Count)];
             // If the cell already equals the chosen neighbour, it goes one higher instead, so it
             // always changes.
-            if (Date[i, j] == _max)
+            if (Date[i, j] == _neighbour)
             {
-                Date[i, j] = _max + 1;
+                Date[i, j] = _neighbour + 1;
             }
             else
             {
-                Date[i, j] = _max;
+                Date[i, j] = _neighbour;
             }
             AllNUmber[id].ID = Date[i, j];
             //贴图
@@ -496,17 +496,17 @@ public class GameManager : MonoBehaviour
         for (int i=0;i<5;i++)
             for (int j=0;j<5;j++)
                 AllNUmber[i * 5 + j].Belong = true;
-        int A=0, B=0, C=0;
+        int maxy=0, maxx=0, max=0;
         for (int i=0;i<5;i++)
         {
             for(int j=0;j<5;j++)
             {
                 // Strict greater-than keeps the first cell found on a tie as the maximum.
-                if (Date[i,j] > C)
+                if (Date[i,j] > max)
                 {
-                    C = Date[i, j];
-                    A = i;
-                    B = j;
+                    max = Date[i, j];
+                    maxy = i;
+                    maxx = j;
                 }
                 // Any pair of equal orthogonal neighbours means a merge is still possible, so the
                 // method leaves before the game-over state is set. Reaching the end of both loops
@@ -521,27 +521,27 @@ public class GameManager : MonoBehaviour
                     return;
             }
         }
-        OverMax[0] = A;
-        OverMax[1] = B;
-        OverMax[2] = C;
+        OverMax[0] = maxy;
+        OverMax[1] = maxx;
+        OverMax[2] = max;
         IsOver = true;
         PlayerPrefs.SetInt("Continue", 0);
     }
     public void GameOver()
     {
         OpenOver = true;
-        int LastScore = OverMax[2];
-        int maxx = OverMax[0], maxy = OverMax[1];
-        OverPanelImage[0].color = AllNUmber[maxx * 5 + maxy]._spriterender[0].color;
-        if (LastScore < 10)
-            OverPanelImage[1].sprite = AllNUmber[maxx * 5 + maxy]._spriterender[1].sprite;
+        int max = OverMax[2];
+        int maxy = OverMax[0], maxx = OverMax[1];
+        OverPanelImage[0].color = AllNUmber[maxy * 5 + maxx]._spriterender[0].color;
+        if (max < 10)
+            OverPanelImage[1].sprite = AllNUmber[maxy * 5 + maxx]._spriterender[1].sprite;
         else
         {
             OverPanelImage[1].gameObject.SetActive(false);
             OverPanelImage[2].gameObject.SetActive(true);
             OverPanelImage[3].gameObject.SetActive(true);
-            OverPanelImage[2].sprite = AllNUmber[maxx * 5 + maxy]._spriterender[2].sprite;
-            OverPanelImage[3].sprite = AllNUmber[maxx * 5 + maxy]._spriterender[3].sprite;
+            OverPanelImage[2].sprite = AllNUmber[maxy * 5 + maxx]._spriterender[2].sprite;
+            OverPanelImage[3].sprite = AllNUmber[maxy * 5 + maxx]._spriterender[3].sprite;
         }
         OverPaneltext[0].text = AllScore + "";
         int BestScore = PlayerPrefs.GetInt("BestScore", 0);
@@ -565,8 +565,8 @@ public class GameManager : MonoBehaviour
         // points at divisor 1000 gives 5. The upper bound of the integer Random.Range is
         // exclusive.
         AddCoinCount += AllScore / Random.Range(800, 1100);
-        if (LastScore > 5)
-            AddCoinCount += LastScore*Random.Range(1,LastScore);
+        if (max > 5)
+            AddCoinCount += max*Random.Range(1,max);
         OverPaneltext[1].text = "历史记录\n"+BestScore;
         OverPanel.SetActive(true);
     }

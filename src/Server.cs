@@ -173,11 +173,11 @@ public class Server : MonoBehaviour
             if(m[mid].Equals("meupupscore"))
             {
                 string[] tem = new string[8];
-                int tx = int.Parse(m[mid + 1]);
+                int myRank = int.Parse(m[mid + 1]);
                 // A large rank number is shown as a band.
-                if(tx > 999) m[mid + 1] = ">999";
-                else if(tx > 499) m[mid + 1] = ">499";
-                else if(tx > 99) m[mid + 1] = ">99";
+                if(myRank > 999) m[mid + 1] = ">999";
+                else if(myRank > 499) m[mid + 1] = ">499";
+                else if(myRank > 99) m[mid + 1] = ">99";
                 // Up to 8 fields are copied. The last split element is skipped.
                 for (int i = mid + 1; i < m.Length -1; i ++)
                 {
